@@ -15,6 +15,13 @@ public class FrameData
     public List<Rect> frames = new List<Rect>();
 }
 /// <summary>
+/// Fired with the page index and the frame index each time a page's active frame is set.
+/// </summary>
+[System.Serializable]
+public class FrameNavigatedEvent : UnityEvent<int, int>
+{
+}
+/// <summary>
 /// Shows pages side by side under pagesParent and slides to the active one, while each ComicPanel
 /// pans and zooms to its current frame.
 /// </summary>
