@@ -110,8 +110,8 @@ public class UIUtilities
 		var hChange = minAnchor.x - rectTransform.anchorMin.x;
 		var vChange = minAnchor.y - rectTransform.anchorMin.y;
 
-		var hChangeMax = maxAnchor.x - rectTransform.anchorMax.x;
-		// Negated so the later addition lowers offsetMax.y as anchorMax.y rises.
+		var hChangeMax = -(maxAnchor.x - rectTransform.anchorMax.x);
+		// Both negated so the later addition lowers offsetMax as anchorMax rises.
 		var vChangeMax = -(maxAnchor.y - rectTransform.anchorMax.y);
 
 		// Deltas under 0.001 count as zero to avoid drift from float noise.
