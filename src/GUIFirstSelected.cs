@@ -42,7 +42,8 @@ public class GUIFirstSelected : MonoBehaviour
             return;
         }
         // Re-reads the EventSystem's first selection if it was unset; the next frame applies it.
-        if (firstSelectedObject == null)
+        // Without one, the Button fallback below runs.
+        if (firstSelectedObject == null && eventSystem.firstSelectedGameObject != null)
         {
             firstSelectedObject = eventSystem.firstSelectedGameObject;
             return;
