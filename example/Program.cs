@@ -33,17 +33,10 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
-            int frames = Deliver(comic, line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries));
-            if (frames < 0)
+            if (!Act(comic, line))
             {
                 Console.WriteLine("known actions: " + Actions);
                 continue;
-            }
-            for (int i = 0; i < frames; i++)
-            {
-                Host.RunFrame(FrameTime);
-                Input.touches = new Touch[0];
-                Input.anyKey = false;
             }
             Transform page = comic.pagesParent.GetChild(comic.activePage);
             RectTransform pageRect = page.GetComponent<RectTransform>();
@@ -122,8 +115,20 @@ public static class Program
     }
 
     /// <summary>
-    /// Delivers one action as Unity would and returns how many frames it takes, or -1 if unknown.
+    /// Delivers one action as Unity would, then runs the frames it takes; false if it is unknown.
     /// </summary>
+    public static bool Act(ComicCanvas comic, string action)
+    {
+        int frames = Deliver(comic, action.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries));
+        for (int i = 0; i < frames; i++)
+        {
+            Host.RunFrame(FrameTime);
+            Input.touches = new Touch[0];
+            Input.anyKey = false;
+        }
+        return frames >= 0;
+    }
+
     static int Deliver(ComicCanvas comic, string[] words)
     {
         switch (string.Join(" ", words))
@@ -138,24 +143,25 @@ public static class Program
             case "autoplay off": comic.autoPlay = false; return 1;
             case "key": Input.anyKey = true; return 1;
         }
-        float[] n = words.Skip(1).Select(w => float.TryParse(w, out float v) ? v : float.NaN).ToArray();
+        float[] n = words.Skip(1).Select(w => float.TryParse(w, NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : float.NaN).ToArray();
+        string verb = words.FirstOrDefault();
         if (n.Any(float.IsNaN))
         {
             return -1;
         }
-        if (words[0] == "drag" && n.Length == 2)
+        if (verb == "drag" && n.Length == 2)
         {
             Input.touches = new[] { Moved(new Vector2(Screen.width / 2, Screen.height / 2), new Vector2(n[0], n[1])) };
             return 1;
         }
-        if (words[0] == "pinch" && n.Length == 3)
+        if (verb == "pinch" && n.Length == 3)
         {
-            // Two touches 200 pixels apart along x, each moving outward by half of D.
-            float half = 100 + n[2] / 2;
+            // Two touches along x, at least 200 pixels apart, each moving outward by half of D.
+            float half = 100 + Math.Max(n[2], 0) / 2;
             Input.touches = new[] { Moved(new Vector2(n[0] - half, n[1]), new Vector2(-n[2] / 2, 0)), Moved(new Vector2(n[0] + half, n[1]), new Vector2(n[2] / 2, 0)) };
             return 1;
         }
-        if (words[0] == "wait" && n.Length == 1)
+        if (verb == "wait" && n.Length == 1)
         {
             return (int)Math.Round(n[0] / FrameTime);
         }
