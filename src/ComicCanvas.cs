@@ -460,9 +460,8 @@ public class ComicCanvas : MonoBehaviour
             }
             else
             {
-                // Uses frameCount minus one, which must be a valid index into that page's frame
-                // list.
-                comicPanels[activePage].SetActiveIndex(frames[activePage].frameCount - 1, true);
+                // Uses frameCount minus one, kept within that page's frame list.
+                comicPanels[activePage].SetActiveIndex(Mathf.Min(frames[activePage].frameCount, frames[activePage].frames.Count) - 1, true);
             }
         }
         HideOtherPages();
@@ -703,6 +702,11 @@ public class ComicCanvas : MonoBehaviour
             float lastDrawY = (h - drawHeight) / 2 + transform.position.y - panel.sizeDelta.y / 2;
             Gizmos.color = new Color(Color.blue.r, Color.blue.g, Color.blue.b, 0.5f);
             Gizmos.DrawGUITexture(new Rect(lastDrawX, drawHeight + lastDrawY, drawWidth, -drawHeight), pageSprites[activeEditPage - 1].texture);
+            // A frame counted but not yet stored shows its page without a cube.
+            if (i >= currentPageFrame.Count)
+            {
+                continue;
+            }
             Vector3 size = new Vector3(currentPageFrame[i].width * drawWidth, -currentPageFrame[i].height * drawHeight, 20);
             // Frame rects are normalized with Y measured from the top, so Y is flipped here.
             Vector3 pos = new Vector3(currentPageFrame[i].x * drawWidth, (1 - currentPageFrame[i].y) * drawHeight, 20);

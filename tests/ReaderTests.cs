@@ -122,6 +122,11 @@ public class ReaderTests
         // Back across a page lands on its last frame, also when wrapping from page 1 to the last.
         Assert.Equal(new[] { "0:1", "1:0", "0:1", "0:0", "1:1", "0:0" }, navigated);
         Assert.Equal(1, ends);
+
+        // A page with more frames counted than stored is entered on its last stored frame.
+        comic.frames[1].frameCount = 3;
+        Program.Act(comic, "back");
+        Assert.Equal("1:1", navigated.Last());
     }
 
     [Fact]
@@ -332,6 +337,13 @@ public class ReaderTests
         // The 600x800 page fits the 1024x768 canvas as 576x768; the top frame is its upper half.
         Assert.Equal(new Vector3(576, -384, 20), Gizmos.drawn[1].size);
         Assert.Equal(1024 * 1.1f, Gizmos.drawn[2].center.x - Gizmos.drawn[0].center.x, 2);
+
+        // A frame counted but not stored yet shows its page alone.
+        Gizmos.drawn.Clear();
+        comic.currentPageFrameCount = 3;
+        comic.SendMessage("OnDrawGizmosSelected");
+        Assert.Equal(new[] { "texture", "cube", "texture", "cube", "texture" }, Gizmos.drawn.Select(d => d.shape));
+        comic.currentPageFrameCount = 2;
 
         float y = Page(comic, 0).anchoredPosition.y;
         comic.NavigatePage(false);

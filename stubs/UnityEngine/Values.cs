@@ -124,5 +124,10 @@ namespace UnityEngine
         {
             return Math.Abs(f);
         }
+
+        public static int Min(int a, int b)
+        {
+            return Math.Min(a, b);
+        }
     }
 }
