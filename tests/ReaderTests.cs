@@ -343,7 +343,6 @@ public class ReaderTests
         comic.currentPageFrameCount = 3;
         comic.SendMessage("OnDrawGizmosSelected");
         Assert.Equal(new[] { "texture", "cube", "texture", "cube", "texture" }, Gizmos.drawn.Select(d => d.shape));
-        comic.currentPageFrameCount = 2;
 
         float y = Page(comic, 0).anchoredPosition.y;
         comic.NavigatePage(false);
