@@ -55,7 +55,7 @@ public class ComicCanvas : MonoBehaviour
 
     bool inTransition = false;
     bool calculatedNewPosition = false;
-    Vector2 newAnchorPositon;
+    Vector2 newAnchorPosition;
 
     ComicFadableCanvas uiBar;
 
@@ -293,7 +293,7 @@ public class ComicCanvas : MonoBehaviour
             return;
         }
         // Moves the strip left by the page's offset, so the active page sits at the origin.
-        newAnchorPositon = new Vector2(-comicPanels[activePage].offsetX, 0);
+        newAnchorPosition = new Vector2(-comicPanels[activePage].offsetX, 0);
         calculatedNewPosition = true;
     }
     void MoveToPage()
@@ -310,12 +310,12 @@ public class ComicCanvas : MonoBehaviour
         // never quite arrives.
         if (lerpPosition < 0.9f)
         {
-            anchoredPosition = Vector2.Lerp(pagesParent.anchoredPosition, newAnchorPositon, lerpPosition);
+            anchoredPosition = Vector2.Lerp(pagesParent.anchoredPosition, newAnchorPosition, lerpPosition);
         }
         else
         {
             lerpPosition = 0;
-            anchoredPosition = newAnchorPositon;
+            anchoredPosition = newAnchorPosition;
             update = false;
             inTransition = false;
         }

@@ -29,7 +29,7 @@ public class ComicPanel : MonoBehaviour
     public int pageIndex;
 
     RectTransform panel;
-    RectTransform panelparent;
+    RectTransform panelParent;
     Image image;
 
     public float lerpTime = 5;
@@ -60,7 +60,7 @@ public class ComicPanel : MonoBehaviour
     public Vector2 size = new Vector2(1, 1);
 
     bool calculatedNewPosition = false;
-    Vector2 newAnchorPositon;
+    Vector2 newAnchorPosition;
     public Vector2 newAnchorMax;
     public Vector2 newAnchorMin;
     public Vector2 newScale;
@@ -80,7 +80,7 @@ public class ComicPanel : MonoBehaviour
     public void AssignReferences()
     {
         panel = GetComponent<RectTransform>();
-        panelparent = transform.parent.GetComponent<RectTransform>();
+        panelParent = transform.parent.GetComponent<RectTransform>();
         image = GetComponent<Image>();
     }
 
@@ -113,29 +113,29 @@ public class ComicPanel : MonoBehaviour
         float rh = image.mainTexture.height;
         float panelRatio = rw / rh;
         float frameRatio, tW, tH;
-        if (panelRatio < (float)panelparent.rect.width / (float)panelparent.rect.height)
+        if (panelRatio < (float)panelParent.rect.width / (float)panelParent.rect.height)
         {
-            frameRatio = (float)panelparent.rect.height / rh;
+            frameRatio = (float)panelParent.rect.height / rh;
             tW = rw * frameRatio;
-            float T = 1 - (tW / panelparent.rect.width);
+            float T = 1 - (tW / panelParent.rect.width);
             T *= 0.5f;
             normalizedAnchorMax = new Vector2(1 - T, 1);
             normalizedAnchorMin = new Vector2(T, 0);
-            tW = panelparent.rect.width * (1 - 2 * T);
-            tH = panelparent.rect.height;
+            tW = panelParent.rect.width * (1 - 2 * T);
+            tH = panelParent.rect.height;
             normalizedDisplayedWidth = tW;
             normalizedDisplayedHeight = tH;
         }
         else
         {
-            frameRatio = (float)panelparent.rect.width / rw;
+            frameRatio = (float)panelParent.rect.width / rw;
             tH = rh * frameRatio;
-            float T2 = 1 - (tH / panelparent.rect.height);
+            float T2 = 1 - (tH / panelParent.rect.height);
             T2 *= 0.5f;
             normalizedAnchorMax = new Vector2(1, 1 - T2);
             normalizedAnchorMin = new Vector2(0, T2);
-            tW = panelparent.rect.width;
-            tH = panelparent.rect.height * (1 - 2 * T2);
+            tW = panelParent.rect.width;
+            tH = panelParent.rect.height * (1 - 2 * T2);
             normalizedDisplayedWidth = tW;
             normalizedDisplayedHeight = tH;
         }
@@ -160,20 +160,20 @@ public class ComicPanel : MonoBehaviour
         float rh = image.mainTexture.height;
         float panelRatio = rw / rh;
         float sizeRatio = (size.x * rw) / (size.y * rh);
-        float frameRatio = panelparent.rect.width / panelparent.rect.height;
+        float frameRatio = panelParent.rect.width / panelParent.rect.height;
         float ratio, tW, tH;
-        tW = panelparent.rect.width;
-        tH = panelparent.rect.height;
+        tW = panelParent.rect.width;
+        tH = panelParent.rect.height;
         float tRW = 1, tRH = 1;
         if (panelRatio < frameRatio)
         {
             tW = tH * panelRatio;
-            tRW = tW / panelparent.rect.width;
+            tRW = tW / panelParent.rect.width;
         }
         else
         {
             tH = tW / panelRatio;
-            tRH = tH / panelparent.rect.height;
+            tRH = tH / panelParent.rect.height;
         }
         float tcrw = size.x * tRW;
         float tcrh = size.y * tRH;
@@ -182,7 +182,7 @@ public class ComicPanel : MonoBehaviour
         // full parent.
         tcrw = startPoint.x * tRW + (1 - tRW) * 0.5f;
         tcrh = startPoint.y * tRH + (1 - tRH) * 0.5f;
-        Vector2 positionOffSetValue = new Vector2(tcrw, tcrh);
+        Vector2 positionOffsetValue = new Vector2(tcrw, tcrh);
         if (sizeRatio < frameRatio)
         {
             ratio = 1 / sizeOffsetValue.y;
@@ -190,8 +190,8 @@ public class ComicPanel : MonoBehaviour
             highlighterAnchorMin = new Vector2((1 - sizeOffsetValue.x * ratio) * 0.5f, 0);
             newAnchorMax = new Vector2(1, 1);
             newAnchorMin = new Vector2(0, 0);
-            displayedWidth = panelparent.rect.width * ratio;
-            displayedHeight = panelparent.rect.height * ratio;
+            displayedWidth = panelParent.rect.width * ratio;
+            displayedHeight = panelParent.rect.height * ratio;
             newScale = new Vector2(ratio, ratio);
         }
         else
@@ -201,16 +201,16 @@ public class ComicPanel : MonoBehaviour
             highlighterAnchorMin = new Vector2(0, (1 - sizeOffsetValue.y * ratio) * 0.5f);
             newAnchorMax = new Vector2(1, 1);
             newAnchorMin = new Vector2(0, 0);
-            displayedWidth = panelparent.rect.width * ratio;
-            displayedHeight = panelparent.rect.height * ratio;
+            displayedWidth = panelParent.rect.width * ratio;
+            displayedHeight = panelParent.rect.height * ratio;
             newScale = new Vector2(ratio, ratio);
         }
 
-        float tempWidth = displayedWidth * (positionOffSetValue.x + sizeOffsetValue.x * 0.5f - 0.5f);
-        float tempHeight = displayedHeight * (positionOffSetValue.y + sizeOffsetValue.y * 0.5f - 0.5f);
+        float tempWidth = displayedWidth * (positionOffsetValue.x + sizeOffsetValue.x * 0.5f - 0.5f);
+        float tempHeight = displayedHeight * (positionOffsetValue.y + sizeOffsetValue.y * 0.5f - 0.5f);
         // Moves the frame centre to the parent centre; the sign on Y differs because UI Y points
         // up.
-        newAnchorPositon = new Vector2(-tempWidth + offsetX, tempHeight);
+        newAnchorPosition = new Vector2(-tempWidth + offsetX, tempHeight);
         calculatedNewPosition = true;
 
         // Every recalculation flashes the highlight over the new frame.
@@ -231,7 +231,7 @@ public class ComicPanel : MonoBehaviour
         // Same ease-out as ComicCanvas: lerps from the current value and snaps at 0.9.
         if (lerpPosition < 0.9f)
         {
-            anchoredPosition = Vector2.Lerp(panel.anchoredPosition, newAnchorPositon, lerpPosition);
+            anchoredPosition = Vector2.Lerp(panel.anchoredPosition, newAnchorPosition, lerpPosition);
             anchorMin = Vector2.Lerp(panel.anchorMin, newAnchorMin, lerpPosition);
             anchorMax = Vector2.Lerp(panel.anchorMax, newAnchorMax, lerpPosition);
             localScale = Vector2.Lerp(panel.localScale, newScale, lerpPosition);
@@ -239,7 +239,7 @@ public class ComicPanel : MonoBehaviour
         else
         {
             lerpPosition = 0;
-            anchoredPosition = newAnchorPositon;
+            anchoredPosition = newAnchorPosition;
             anchorMin = newAnchorMin;
             anchorMax = newAnchorMax;
             localScale = newScale;
