@@ -546,9 +546,9 @@ public class ComicCanvas : MonoBehaviour
             }
         }
         //zoom
-        int state = TouchGestures.CheckForPinchZoom();
+        int pinchState = TouchGestures.CheckForPinchZoom();
         // Pinch zoom and drag work only with autoplay off and no arrow button held down.
-        if (state == 1 && (!arrowButtonDown) && (!autoPlay))
+        if (pinchState == 1 && (!arrowButtonDown) && (!autoPlay))
         {
             uiBar.FadeIn();
             //jump out from automatic set
@@ -567,14 +567,14 @@ public class ComicCanvas : MonoBehaviour
             pages[activePage].localScale = new Vector3(scaleFactor, scaleFactor, scaleFactor);
             zoomed = true;
         }
-        else if (state == 2)
+        else if (pinchState == 2)
         {
 
         }
         else
         {
-            int state2 = TouchGestures.CheckForDragMove();
-            if (state2 == 1 && (!arrowButtonDown) && pageCount > 0 && (!autoPlay))
+            int dragState = TouchGestures.CheckForDragMove();
+            if (dragState == 1 && (!arrowButtonDown) && pageCount > 0 && (!autoPlay))
             {
                 uiBar.FadeIn();
                 //jump out from automatic set
@@ -605,11 +605,11 @@ public class ComicCanvas : MonoBehaviour
         {
             pages[activePage].localScale = new Vector3(10, 10, 10);
         }
-        Vector2 about;
+        Vector2 minimum;
         Vector2 maximum;
-        UIUtilities.CalculateMinMaxTranslation(comicPanels[activePage].offsetX, pages[activePage], out about, out maximum);
-        float limitedX = Mathf.Clamp(pages[activePage].anchoredPosition.x, about.x, maximum.x);
-        float limitedY = Mathf.Clamp(pages[activePage].anchoredPosition.y, about.y, maximum.y);
+        UIUtilities.CalculateMinMaxTranslation(comicPanels[activePage].offsetX, pages[activePage], out minimum, out maximum);
+        float limitedX = Mathf.Clamp(pages[activePage].anchoredPosition.x, minimum.x, maximum.x);
+        float limitedY = Mathf.Clamp(pages[activePage].anchoredPosition.y, minimum.y, maximum.y);
         pages[activePage].anchoredPosition = new Vector2(limitedX, limitedY);
         if (float.IsNaN(pages[activePage].offsetMax.x) || float.IsNaN(pages[activePage].offsetMin.x) || float.IsInfinity(pages[activePage].offsetMax.x) || float.IsInfinity(pages[activePage].offsetMin.x))
         {

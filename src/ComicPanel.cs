@@ -100,7 +100,7 @@ public class ComicPanel : MonoBehaviour
 
     /// <summary>
     /// Works out the letterbox anchors for the page at scale 1, e.g. a 1:2 texture in a 2:1 parent
-    /// gives T = 0.375, so anchors run from 0.375 to 0.625 in x.
+    /// gives margin = 0.375, so anchors run from 0.375 to 0.625 in x.
     /// </summary>
     void CalculateNormalizedPosition()
     {
@@ -117,11 +117,11 @@ public class ComicPanel : MonoBehaviour
         {
             frameRatio = (float)panelParent.rect.height / rh;
             tW = rw * frameRatio;
-            float T = 1 - (tW / panelParent.rect.width);
-            T *= 0.5f;
-            normalizedAnchorMax = new Vector2(1 - T, 1);
-            normalizedAnchorMin = new Vector2(T, 0);
-            tW = panelParent.rect.width * (1 - 2 * T);
+            float margin = 1 - (tW / panelParent.rect.width);
+            margin *= 0.5f;
+            normalizedAnchorMax = new Vector2(1 - margin, 1);
+            normalizedAnchorMin = new Vector2(margin, 0);
+            tW = panelParent.rect.width * (1 - 2 * margin);
             tH = panelParent.rect.height;
             normalizedDisplayedWidth = tW;
             normalizedDisplayedHeight = tH;
@@ -130,12 +130,12 @@ public class ComicPanel : MonoBehaviour
         {
             frameRatio = (float)panelParent.rect.width / rw;
             tH = rh * frameRatio;
-            float T2 = 1 - (tH / panelParent.rect.height);
-            T2 *= 0.5f;
-            normalizedAnchorMax = new Vector2(1, 1 - T2);
-            normalizedAnchorMin = new Vector2(0, T2);
+            float margin = 1 - (tH / panelParent.rect.height);
+            margin *= 0.5f;
+            normalizedAnchorMax = new Vector2(1, 1 - margin);
+            normalizedAnchorMin = new Vector2(0, margin);
             tW = panelParent.rect.width;
-            tH = panelParent.rect.height * (1 - 2 * T2);
+            tH = panelParent.rect.height * (1 - 2 * margin);
             normalizedDisplayedWidth = tW;
             normalizedDisplayedHeight = tH;
         }
@@ -206,11 +206,11 @@ public class ComicPanel : MonoBehaviour
             newScale = new Vector2(ratio, ratio);
         }
 
-        float tempWidth = displayedWidth * (positionOffsetValue.x + sizeOffsetValue.x * 0.5f - 0.5f);
-        float tempHeight = displayedHeight * (positionOffsetValue.y + sizeOffsetValue.y * 0.5f - 0.5f);
+        float centreOffsetX = displayedWidth * (positionOffsetValue.x + sizeOffsetValue.x * 0.5f - 0.5f);
+        float centreOffsetY = displayedHeight * (positionOffsetValue.y + sizeOffsetValue.y * 0.5f - 0.5f);
         // Moves the frame centre to the parent centre; the sign on Y differs because UI Y points
         // up.
-        newAnchorPosition = new Vector2(-tempWidth + offsetX, tempHeight);
+        newAnchorPosition = new Vector2(-centreOffsetX + offsetX, centreOffsetY);
         calculatedNewPosition = true;
 
         // Every recalculation flashes the highlight over the new frame.

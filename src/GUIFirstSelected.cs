@@ -55,11 +55,11 @@ public class GUIFirstSelected : MonoBehaviour
         else if (firstSelectedObject == null && eventSystem.currentSelectedGameObject == null && eventSystem.firstSelectedGameObject == null)
         {
             Button[] buttons = FindObjectsOfType<Button>();
-            foreach (Button g in buttons)
+            foreach (Button button in buttons)
             {
-                if (g.IsInteractable())
+                if (button.IsInteractable())
                 {
-                    firstSelectedObject = g.gameObject;
+                    firstSelectedObject = button.gameObject;
                     eventSystem.SetSelectedGameObject(firstSelectedObject);
                     return;
                 }

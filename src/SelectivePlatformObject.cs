@@ -21,30 +21,29 @@ public class SelectivePlatformObject : MonoBehaviour {
                 return;
             }
         }
-        // True here means the object gets hidden.
-        bool setActive = false;
+        bool hide = false;
         if (hidePlatforms != null && hidePlatforms.Length != 0)
         {
-            foreach (int i in hidePlatforms)
+            foreach (int platform in hidePlatforms)
             {
-                if (ComicCommon.osid == i)
+                if (ComicCommon.osid == platform)
                 {
-                    setActive = true;
+                    hide = true;
                 }
             }
         }
         else
         {
-            setActive = true;
-            foreach (int i in showPlatforms)
+            hide = true;
+            foreach (int platform in showPlatforms)
             {
-                if (ComicCommon.osid == i)
+                if (ComicCommon.osid == platform)
                 {
-                    setActive = false;
+                    hide = false;
                 }
             }
         }
-        if (setActive)
+        if (hide)
         {
             gameObject.SetActive(false);
         }

@@ -57,8 +57,8 @@ public class UIUtilities
 		offset.Scale(rectTransform.rect.size);
 
 		rectTransform.pivot = newPivot;
-		Vector2 parentScale = rectTransform.localScale - new Vector3(1.0f, 1.0f);
-		offset.Scale(parentScale);
+		Vector2 scaleMinusOne = rectTransform.localScale - new Vector3(1.0f, 1.0f);
+		offset.Scale(scaleMinusOne);
 		rectTransform.anchoredPosition += offset; 
 	}
 
@@ -70,19 +70,19 @@ public class UIUtilities
 	public static void CalculateMinMaxTranslation(float offsetX, RectTransform rectTransform, 
         out Vector2 min, out Vector2 max)
 	{
-		var rectSize = rectTransform.GetComponent<Image>();
-		var parentSize = rectTransform.parent.GetComponent<RectTransform>();
+		var image = rectTransform.GetComponent<Image>();
+		var parentRect = rectTransform.parent.GetComponent<RectTransform>();
 
-		float aspectWidth = rectSize.mainTexture.width;
-		float aspectHeight = rectSize.mainTexture.height;
+		float aspectWidth = image.mainTexture.width;
+		float aspectHeight = image.mainTexture.height;
 	
 		var aspect = aspectWidth / aspectHeight;
-		var aspectRect = parentSize.rect.width / parentSize.rect.height;
-		float width = parentSize.rect.width;
-		float height = parentSize.rect.height;
+		var parentAspect = parentRect.rect.width / parentRect.rect.height;
+		float width = parentRect.rect.width;
+		float height = parentRect.rect.height;
 		
 		// A narrower image than the parent is limited by height, otherwise by width.
-		if(aspect < aspectRect)
+		if(aspect < parentAspect)
 		{
 			width = height * aspect;
 		}
