@@ -194,7 +194,6 @@ public class ComicCanvas : MonoBehaviour
             panel.comicCanvas = this;
             panel.pageIndex = i;
             RectTransform rectPanel = newPage.GetComponent<RectTransform>();
-            Image image = newPage.GetComponent<Image>();
             newPage.transform.SetParent(pagesParent.transform);
             // Zeroes local Z, so the parented page lies in the canvas plane.
             newPage.transform.localPosition = new Vector3(newPage.transform.localPosition.x, newPage.transform.localPosition.y, 0);

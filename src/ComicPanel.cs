@@ -113,9 +113,9 @@ public class ComicPanel : MonoBehaviour
         float rh = image.mainTexture.height;
         float panelRatio = rw / rh;
         float frameRatio, tW, tH;
-        if (panelRatio < (float)panelParent.rect.width / (float)panelParent.rect.height)
+        if (panelRatio < panelParent.rect.width / panelParent.rect.height)
         {
-            frameRatio = (float)panelParent.rect.height / rh;
+            frameRatio = panelParent.rect.height / rh;
             tW = rw * frameRatio;
             float margin = 1 - (tW / panelParent.rect.width);
             margin *= 0.5f;
@@ -128,7 +128,7 @@ public class ComicPanel : MonoBehaviour
         }
         else
         {
-            frameRatio = (float)panelParent.rect.width / rw;
+            frameRatio = panelParent.rect.width / rw;
             tH = rh * frameRatio;
             float margin = 1 - (tH / panelParent.rect.height);
             margin *= 0.5f;
@@ -175,14 +175,10 @@ public class ComicPanel : MonoBehaviour
             tH = tW / panelRatio;
             tRH = tH / panelParent.rect.height;
         }
-        float tcrw = size.x * tRW;
-        float tcrh = size.y * tRH;
-        Vector2 sizeOffsetValue = new Vector2(tcrw, tcrh);
+        Vector2 sizeOffsetValue = new Vector2(size.x * tRW, size.y * tRH);
         // The frame start moves inward by the letterbox margin, so the rect is measured on the
         // full parent.
-        tcrw = startPoint.x * tRW + (1 - tRW) * 0.5f;
-        tcrh = startPoint.y * tRH + (1 - tRH) * 0.5f;
-        Vector2 positionOffsetValue = new Vector2(tcrw, tcrh);
+        Vector2 positionOffsetValue = new Vector2(startPoint.x * tRW + (1 - tRW) * 0.5f, startPoint.y * tRH + (1 - tRH) * 0.5f);
         if (sizeRatio < frameRatio)
         {
             ratio = 1 / sizeOffsetValue.y;
@@ -279,7 +275,6 @@ public class ComicPanel : MonoBehaviour
 
         if (newIndex >= subPositions.Count || newIndex < 0)
         {
-            newIndex = activeIndex;
             return false;
         }
         else
